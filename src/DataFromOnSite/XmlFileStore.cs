@@ -1,0 +1,52 @@
+using System.IO;
+using System.Xml;
+
+namespace AlvaVia.DataFromOnSite {
+    public class XmlFileStore {
+        public const string RootElementName = "AlviRoStore";
+        XmlDocument m_xmlDoc;
+        string m_FilePath = "";
+
+        /// <summary>
+        /// 지정한 경로로 데이터베이스 파일이 없으면 생성한다.
+        /// </summary>
+        /// <param name="FilePath">데이터베이스 파일 지정 경로</param>
+        public XmlFileStore(string FilePath) {
+            m_FilePath = FilePath;
+
+            //데이터베이스 파일이 없으면 생성한다.
+            if (File.Exists(m_FilePath) == false) {
+                //데니이터 파일이 생성될 폴더를 먼저 생성한다.
+                string strDirPath = Path.GetDirectoryName(m_FilePath);
+                // GetDirectoryName returns an empty string for a bare file name, and
+                // CreateDirectory rejects that.
+                if (Directory.Exists(strDirPath) == false) {
+                    Directory.CreateDirectory(strDirPath);
+                }
+
+                m_xmlDoc = new XmlDocument();
+                XmlElement AliceArchive = m_xmlDoc.CreateElement(RootElementName);
+                m_xmlDoc.AppendChild(AliceArchive);
+            } else {
+                m_xmlDoc = new XmlDocument();
+                // With no resolver, loading does not fetch external entities or DTDs that the file
+                // refers to.
+                m_xmlDoc.XmlResolver = null;
+                m_xmlDoc.Load(m_FilePath);
+            }
+        }
+
+        public void AppendNewAssetData(AssetData data) {
+            XmlElement rootNode = m_xmlDoc.DocumentElement;
+
+            // ImportNode is needed because the record's element belongs to another XmlDocument; it
+            // is encrypted only after it has joined this tree.
+            XmlElement nodeNew = (XmlElement)rootNode.AppendChild(m_xmlDoc.ImportNode(data.GetXmlData().DocumentElement, true));
+            Encryption.EncryptXmlElement(nodeNew);
+        }
+
+        public void Save() {
+            m_xmlDoc.Save(m_FilePath);
+        }
+    }
+}

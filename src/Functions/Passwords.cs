@@ -1,0 +1,84 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using System.IO;
+
+namespace AlvaVia.Functions
+{
+	/// <summary>
+	/// Summary description for Passwords.
+	/// </summary>
+	public static class Passwords
+	{
+		public static string EncryptPassword(string password)
+		{
+			return (Encrypt(password,password));
+		}
+
+		public static bool IsPasswordValid(string password,string encPassword)
+		{
+			string str=Decrypt(encPassword,password);
+			if (str==password)
+				return (true);
+			else
+				return (false);
+		}
+
+		private static string Encrypt(string strText,string strEncrKey)
+		{
+			if (strEncrKey.Length<8)
+			{
+				//add some 
+				strEncrKey=strEncrKey+(new string(' ',8-strEncrKey.Length));
+			}
+			byte[] byKey = new byte[0];
+			byte[] IV = new byte[]{0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef};
+			try
+			{
+				byKey = System.Text.Encoding.UTF8.GetBytes(strEncrKey.Substring(0,8));
+				DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+				byte[] inputByteArray = Encoding.UTF8.GetBytes(strText);
+				MemoryStream ms = new MemoryStream();
+				CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(byKey, IV), CryptoStreamMode.Write);
+				cs.Write(inputByteArray, 0, inputByteArray.Length);
+				cs.FlushFinalBlock();
+				return Convert.ToBase64String(ms.ToArray());
+			}
+			catch(Exception e)
+			{
+				return(e.Message);
+			}
+		}
+
+		private static string Decrypt(string strText,string sDecrKey)
+		{			
+			if (sDecrKey.Length<8)
+			{
+				//add some 
+				sDecrKey=sDecrKey+(new string(' ',8-sDecrKey.Length));
+			}
+
+			byte[] byKey = new byte[0];
+			byte[] IV = new byte[]{0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef};
+			byte[] inputByteArray = new Byte[strText.Length + 1];
+
+
+			try
+			{
+				byKey = System.Text.Encoding.UTF8.GetBytes(sDecrKey.Substring(0,8));
+				DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+				inputByteArray = Convert.FromBase64String(strText);
+				MemoryStream ms = new MemoryStream();
+				CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(byKey, IV), CryptoStreamMode.Write);
+				cs.Write(inputByteArray, 0, inputByteArray.Length);
+				cs.FlushFinalBlock();
+				Encoding encoding = Encoding.UTF8;
+				return encoding.GetString(ms.ToArray());
+			}
+			catch(Exception e)
+			{
+				return(e.Message);
+			}
+		}
+	}
+}
