@@ -43,10 +43,10 @@ namespace AlvaVia.Functions
 			string s="";
 			if (UtcOffsetSpecified)
 			{
-				s="(GMT +"+ts.Hours.ToString();
-				if (ts.Minutes>0)
+				s="(GMT "+(ts.Ticks<0 ? "-" : "+")+Math.Abs(ts.Hours).ToString();
+				if (ts.Minutes!=0)
 				{
-					s+=":"+ts.Minutes.ToString();
+					s+=":"+Math.Abs(ts.Minutes).ToString();
 				}
 				s+=")";
 			}

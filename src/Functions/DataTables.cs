@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 
 namespace AlvaVia.Functions
@@ -44,7 +45,7 @@ namespace AlvaVia.Functions
 
 		public static void SetValueInt(DataRow row,string colName,int value,int nullValue)
 		{
-			object nVal=null;
+			object nVal=DBNull.Value;
 			DataColumn col = row.Table.Columns[colName];
 			if (value!=nullValue)
 				nVal=value;
@@ -53,7 +54,7 @@ namespace AlvaVia.Functions
 
 		public static void SetValueInt(DataRow row,string colName,string value,string nullValue)
 		{
-			object nVal=null;
+			object nVal=DBNull.Value;
 			DataColumn col = row.Table.Columns[colName];
 			if (value!=nullValue)
 			{

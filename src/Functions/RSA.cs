@@ -59,6 +59,7 @@ namespace AlvaVia.Functions
 		#region Function DecryptXmlDocument
 		public static void DecryptXmlDocument(XmlDocument xmlDoc,RSACryptoServiceProvider rsa)
 		{
+			CryptoConfig.AddAlgorithm(typeof(RijndaelManaged),EncryptedXml.XmlEncAES256Url);
 			try
 			{
 				if (rsa!=null)

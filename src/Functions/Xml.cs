@@ -65,20 +65,22 @@ namespace AlvaVia.Functions
 
 		/// <summary>
 		/// Function to extract attribute as boolean from an element, where 'true' or 'yes' or '1' 
-		/// equals true, not case sensitive; any other value gives the default.
+		/// equals true and 'false' or 'no' or '0' equals false, not case sensitive; any other value
+		/// gives the default.
 		/// </summary>
 		public static bool GetAttributeBool(XmlElement elData, string AttributeName, bool DefaultValue)
 		{
             try
 			{
 				string tmp = elData.GetAttribute(AttributeName);
-				// Any value other than these three gives the default, even "false", so a default
-				// of true cannot be switched off.
 				switch(tmp.ToLower())
 				{
 					case "true": return true;
 					case "yes":	return true;
 					case "1": return true;
+					case "false": return false;
+					case "no": return false;
+					case "0": return false;
 				}
 				return DefaultValue;
 			} 

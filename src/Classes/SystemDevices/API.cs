@@ -56,6 +56,16 @@ namespace AlvaVia.Classes.SystemDevices
 		internal const Int32 ERROR_INSUFFICIENT_BUFFER=122;
 		internal const Int32 ERROR_INVALID_DATA=13;
 
+		/// <summary>
+		/// Device registry property codes as plain integers, with the values of the SPDRP enum
+		/// below.
+		/// </summary>
+		internal const Int32 SPDRP_DEVICEDESC=(Int32)SPDRP.SPDRP_DEVICEDESC;
+		internal const Int32 SPDRP_MFG=(Int32)SPDRP.SPDRP_MFG;
+		internal const Int32 SPDRP_FRIENDLYNAME=(Int32)SPDRP.SPDRP_FRIENDLYNAME;
+		internal const Int32 SPDRP_CAPABILITIES=(Int32)SPDRP.SPDRP_CAPABILITIES;
+		internal const Int32 SPDRP_DEVICE_TYPE=(Int32)SPDRP.SPDRP_DEVTYPE;
+
         /// <summary>
         /// Returns CR_SUCCESS (0) while ClassIndex names a class. Any other value, such as
         /// CR_NO_SUCH_VALUE past the last class, ends the loop.
