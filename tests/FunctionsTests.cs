@@ -43,7 +43,7 @@ namespace Tests
 			Assert.Equal("<root><secret a=\"1\">text</secret></root>", doc.OuterXml);
 		}
 
-		static byte[] Edid(string id, string model, string serial)
+		internal static byte[] Edid(string id, string model, string serial)
 		{
 			byte[] edid = new byte[128];
 			byte[] header = { 0x00, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00 };

@@ -61,7 +61,7 @@ namespace AlvaVia.Functions
 				{
 					//search against the email address
 					DirectorySearcher searcher3=new DirectorySearcher();
-					searcher3.Filter = "(CN="+EscapeLdapFilterValue(entry)+")";
+					searcher3.Filter = "(mail="+EscapeLdapFilterValue(entry)+")";
 					sresult=searcher3.FindOne();
 				}
 				else
