@@ -30,8 +30,7 @@ COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])
 SP_EXECUTESQL = 10
 
 # Data types: TDS type, length in TYPE_INFO and the SqlDbType number DeriveParameters reads.
-INTN, BITN, GUIDN, DATETIMN, NVARCHAR, BIGVARBINARY, BIGVARCHAR, NTEXT, FLTN = (
-    0x26, 0x68, 0x24, 0x6F, 0xE7, 0xA5, 0xA7, 0x63, 0x6D)
+INTN, BITN, GUIDN, DATETIMN, NVARCHAR, BIGVARBINARY, NTEXT = 0x26, 0x68, 0x24, 0x6F, 0xE7, 0xA5, 0x63
 SQL_TYPES = {
     'int': (INTN, 4, 8), 'bigint': (INTN, 8, 0), 'smallint': (INTN, 2, 16), 'bit': (BITN, 1, 2),
     'uniqueidentifier': (GUIDN, 16, 14), 'datetime': (DATETIMN, 8, 4),
@@ -219,7 +218,7 @@ class Reader:
         name = self.text(self.take('B'))
         self.take('B')
         tds = self.take('B')
-        if tds in (INTN, BITN, GUIDN, DATETIMN, FLTN):
+        if tds in (INTN, BITN, GUIDN, DATETIMN):
             self.take('B')
             size = self.take('B')
             if size == 0:
@@ -231,12 +230,10 @@ class Reader:
                 return name, data[0] != 0
             if tds == GUIDN:
                 return name, str(uuid.UUID(bytes_le=data))
-            if tds == FLTN:
-                return name, struct.unpack('<d' if size == 8 else '<f', data)[0]
             days, ticks = struct.unpack('<iI', data)
             moment = EPOCH + datetime.timedelta(days=days, milliseconds=round(ticks * 10 / 3))
             return name, moment.isoformat(sep=' ', timespec='milliseconds')
-        if tds in (NVARCHAR, BIGVARCHAR, BIGVARBINARY):
+        if tds in (NVARCHAR, BIGVARBINARY):
             max_length = self.take('H')
             if tds != BIGVARBINARY:
                 self.raw(5)
@@ -254,7 +251,7 @@ class Reader:
             raise SqlError(8016, 'The incoming RPC has a parameter of an unsupported type 0x%02X.' % tds)
         if data is None or tds == BIGVARBINARY:
             return name, data
-        return name, data.decode('utf-16-le' if tds != BIGVARCHAR else 'latin-1')
+        return name, data.decode('utf-16-le')
 
 
 class Handler(socketserver.BaseRequestHandler):
@@ -328,7 +325,7 @@ class Handler(socketserver.BaseRequestHandler):
                         self.rpc(Reader(payload), out)
                     else:
                         raise SqlError(4002, 'The incoming message type 0x%02X is not supported.' % kind)
-                except (SqlError, sqlite3.Error) as e:
+                except Exception as e:
                     out.error(getattr(e, 'number', 50000), str(e))
                     out.done(DONEPROC if kind == RPC else DONE, DONE_ERROR)
                 self.send(out.data)
