@@ -32,6 +32,7 @@ namespace Tests
 				Monitor("DELA0AD", "DEL", "U2412M", "S1", true);
 				Monitor("SAM0B1C", "SAM", "Unplugged", "S3", false);
 				Monitor("GSM5B7F", "GSM", "Flatron", "S2", true);
+				Monitor("Default_Monitor", "XYZ", "Generic", "S9", true);
 			}
 			Environment.SetEnvironmentVariable("WMI_REPOSITORY", Path.Combine(s_Folder, "wmi.xml"));
 			Environment.SetEnvironmentVariable("DIRECTORY_FILE", Path.Combine(s_Folder, "directory.xml"));

@@ -31,6 +31,8 @@ namespace Tests
 			Assert.True(back.AssetData_ItemList[0].ExtraCheckBox1);
 			Assert.Equal(AssetData.EnumItemType.NetworkScanner, back.AssetData_ItemList[1].ItemType);
 			Assert.False(back.AssetData_ItemList[1].ExtraCheckBox1);
+			data.ClearItems();
+			Assert.False(data.AssetData_ItemList.ContainsSerialNumber("SN2"));
 
 			doc.DocumentElement.SetAttribute(AssetData.Attribute_TransactionType, "removedisposal");
 			doc.DocumentElement.AppendChild(doc.CreateElement("Extra"));

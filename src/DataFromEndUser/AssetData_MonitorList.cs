@@ -106,7 +106,7 @@ namespace AlvaVia.DataFromEndUser
 			foreach(string sMonitorInstance in rkDisplay.GetSubKeyNames())
 			{
 				// Ignore the generic monitor definitions
-				if (sMonitorInstance == "Default_Monitor")
+				if (string.Equals(sMonitorInstance, "Default_Monitor", StringComparison.OrdinalIgnoreCase))
 					continue;
 
 				RegistryKey rkMonitorInstance = rkDisplay.OpenSubKey(sMonitorInstance, false);

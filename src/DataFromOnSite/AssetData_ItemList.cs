@@ -40,6 +40,15 @@ namespace AlvaVia.DataFromOnSite
 
 
         /// <summary>
+        /// Empties the serial numbers with the items, however the list is cleared.
+        /// </summary>
+        protected override void OnClear()
+        {
+            arSerialNumbers.Clear();
+        }
+
+
+        /// <summary>
         /// IList.IndexOf (CollectionBase).
         /// </summary>
         public int IndexOf(AssetData_Item value)
