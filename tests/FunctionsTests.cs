@@ -19,6 +19,14 @@ namespace Tests
 			Assert.NotEqual("secret", encrypted);
 			Assert.True(Passwords.IsPasswordValid("secret", encrypted));
 			Assert.False(Passwords.IsPasswordValid("wrong!", encrypted));
+			// Salted: the same password is stored differently each time.
+			Assert.NotEqual(encrypted, Passwords.EncryptPassword("secret"));
+			// A value that the DES encryption stored still checks.
+			Assert.True(Passwords.IsPasswordValid("secret", "qJtqmiB1ra8="));
+			Assert.True(Passwords.IsPasswordValid("pässwört", Passwords.EncryptPassword("pässwört")));
+			// A stored value that does not decrypt matches no password, not even the error's text.
+			Exception notBase64 = Record.Exception(() => Convert.FromBase64String("x"));
+			Assert.False(Passwords.IsPasswordValid(notBase64.Message, "x"));
 		}
 
 		[Fact]
@@ -141,6 +149,7 @@ namespace Tests
 			DataTables.SetValueString(row, "s", "", "");
 			DataTables.SetValueInt(row, "i", -1, -1);
 			Assert.True(row.IsNull("s") && row.IsNull("i"));
+			Assert.Null(DataTables.GetValueString(row, "s"));
 			DataTables.SetValueInt(row, "i", "x", "");
 			Assert.True(row.IsNull("i"));
 		}

@@ -110,6 +110,7 @@ namespace Tests
 			Assert.True(WindowsSecurity.IsDomainPasswordValid(login, "right"));
 			Assert.True(WindowsSecurity.IsDomainPasswordValid("user@example.org", "right"));
 			Assert.False(WindowsSecurity.IsDomainPasswordValid(login, "wrong"));
+			Assert.False(WindowsSecurity.IsDomainPasswordValid("", ""));
 		}
 
 		[Fact]

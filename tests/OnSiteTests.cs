@@ -60,6 +60,8 @@ namespace Tests
 			back.LoadFromXml((XmlElement)doc.DocumentElement.FirstChild);
 			Assert.Equal(data.UniqueValue, back.UniqueValue);
 			Assert.Equal("SN1", back.AssetData_ItemList[0].SerialNumber);
+			// A bare file name that does not exist yet names a file in the current folder.
+			new XmlFileStore(Guid.NewGuid() + ".xml");
 		}
 
 		[Fact]

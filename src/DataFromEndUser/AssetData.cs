@@ -559,7 +559,7 @@ namespace AlvaVia.DataFromEndUser
 			elData.SetAttribute(Attribute_UniqueValue, m_UniqueValue.ToString());
 			// Local time with no zone designator. The offset travels separately in
 			// CurrentUTCOffset.
-			elData.SetAttribute(Attribute_CurrentDate, m_CurrentDate.ToString("yyyyMMdd HH:mm:ss"));
+			elData.SetAttribute(Attribute_CurrentDate, m_CurrentDate.ToString("yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 			elData.SetAttribute(Attribute_CurrentUTCOffset, m_CurrentUTCOffset.ToString());
 			elData.SetAttribute(Attribute_CurrentUser, (string)m_CurrentUser);
 			elData.SetAttribute(Attribute_CurrentUserEmail, (string)m_CurrentUserEmail);

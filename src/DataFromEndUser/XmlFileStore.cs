@@ -37,7 +37,7 @@ namespace AlvaVia.DataFromEndUser
             {
                 // Create a new XML file.
 
-                string dir = Path.GetDirectoryName(m_FilePath);
+                string dir = Path.GetDirectoryName(Path.GetFullPath(m_FilePath));
                 // Creates the folder chain up front so that Save does not fail on a missing
                 // directory.
                 if (!Directory.Exists(dir))

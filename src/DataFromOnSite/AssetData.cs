@@ -448,7 +448,7 @@ namespace AlvaVia.DataFromOnSite
 			elData.SetAttribute( Attribute_UniqueValue, m_UniqueValue.ToString() );
 			// This fixed pattern has no zone or offset; the offset travels separately in
 			// CurrentUTCOffset and both are needed to recover the UTC time.
-			elData.SetAttribute( Attribute_CurrentDate, m_CurrentDate.ToString( "yyyyMMdd HH:mm:ss" ) );
+			elData.SetAttribute( Attribute_CurrentDate, m_CurrentDate.ToString( "yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture ) );
 			elData.SetAttribute( Attribute_CurrentUTCOffset, m_CurrentUTCOffset.ToString() );
 			elData.SetAttribute( Attribute_CurrentUser, m_CurrentUser );
 			elData.SetAttribute( Attribute_CurrentComputer, m_CurrentComputer );

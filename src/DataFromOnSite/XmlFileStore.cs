@@ -17,9 +17,8 @@ namespace AlvaVia.DataFromOnSite {
             //데이터베이스 파일이 없으면 생성한다.
             if (File.Exists(m_FilePath) == false) {
                 //데니이터 파일이 생성될 폴더를 먼저 생성한다.
-                string strDirPath = Path.GetDirectoryName(m_FilePath);
-                // GetDirectoryName returns an empty string for a bare file name, and
-                // CreateDirectory rejects that.
+                // A bare file name lies in the current folder.
+                string strDirPath = Path.GetDirectoryName(Path.GetFullPath(m_FilePath));
                 if (Directory.Exists(strDirPath) == false) {
                     Directory.CreateDirectory(strDirPath);
                 }

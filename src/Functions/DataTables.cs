@@ -11,7 +11,8 @@ namespace AlvaVia.Functions
 		public static string GetValueString(DataRow row,string colName)
 		{
 			DataColumn col = row.Table.Columns[colName];
-			return ((string)row[col]);
+			// A null value reads back as null.
+			return (row.IsNull(col) ? null : (string)row[col]);
 		}
 
 		public static bool GetValueBool(DataRow row,string colName)

@@ -11,9 +11,11 @@ namespace AlvaVia.Functions
 		#region Function WriteEvent
 		public static void WriteEvent(string message,System.Diagnostics.EventLogEntryType logtype)
 		{
-			System.Diagnostics.EventLog Log= new System.Diagnostics.EventLog("Application");
-			Log.Source = Application.ProductName;
-			Log.WriteEntry(message,logtype);
+			using (System.Diagnostics.EventLog Log= new System.Diagnostics.EventLog("Application"))
+			{
+				Log.Source = Application.ProductName;
+				Log.WriteEntry(message,logtype);
+			}
 		}
 		#endregion
 

@@ -10,13 +10,28 @@ namespace AlvaVia.Functions
 	/// </summary>
 	public static class Passwords
 	{
+		/// <summary>
+		/// A password is stored as "$pbkdf2$" followed by a random salt, "$" and the PBKDF2
+		/// (HMAC-SHA256) hash of the password with that salt, both in base64. Values that the
+		/// reversible DES encryption stored before still check against their password.
+		/// </summary>
+		private const string HashPrefix="$pbkdf2$";
+		private const int HashIterations=100000;
+
 		public static string EncryptPassword(string password)
 		{
-			return (Encrypt(password,password));
+			Rfc2898DeriveBytes kdf=new Rfc2898DeriveBytes(password,16,HashIterations,HashAlgorithmName.SHA256);
+			return (HashPrefix+Convert.ToBase64String(kdf.Salt)+"$"+Convert.ToBase64String(kdf.GetBytes(32)));
 		}
 
 		public static bool IsPasswordValid(string password,string encPassword)
 		{
+			if (encPassword.StartsWith(HashPrefix))
+			{
+				string[] parts=encPassword.Split('$');
+				Rfc2898DeriveBytes kdf=new Rfc2898DeriveBytes(password,Convert.FromBase64String(parts[2]),HashIterations,HashAlgorithmName.SHA256);
+				return (ByteArrays.IsIdenticalByteArray(kdf.GetBytes(32),Convert.FromBase64String(parts[3])));
+			}
 			string str=Decrypt(encPassword,password);
 			if (str==password)
 				return (true);
@@ -35,7 +50,7 @@ namespace AlvaVia.Functions
 			byte[] IV = new byte[]{0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef};
 			try
 			{
-				byKey = System.Text.Encoding.UTF8.GetBytes(strEncrKey.Substring(0,8));
+				byKey = ByteArrays.CopyArray(System.Text.Encoding.UTF8.GetBytes(strEncrKey.Substring(0,8)),0,8);
 				DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 				byte[] inputByteArray = Encoding.UTF8.GetBytes(strText);
 				MemoryStream ms = new MemoryStream();
@@ -65,7 +80,7 @@ namespace AlvaVia.Functions
 
 			try
 			{
-				byKey = System.Text.Encoding.UTF8.GetBytes(sDecrKey.Substring(0,8));
+				byKey = ByteArrays.CopyArray(System.Text.Encoding.UTF8.GetBytes(sDecrKey.Substring(0,8)),0,8);
 				DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 				inputByteArray = Convert.FromBase64String(strText);
 				MemoryStream ms = new MemoryStream();
@@ -75,9 +90,10 @@ namespace AlvaVia.Functions
 				Encoding encoding = Encoding.UTF8;
 				return encoding.GetString(ms.ToArray());
 			}
-			catch(Exception e)
+			catch
 			{
-				return(e.Message);
+				// A value that does not decrypt matches no password.
+				return(null);
 			}
 		}
 	}

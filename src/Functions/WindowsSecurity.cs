@@ -147,7 +147,9 @@ namespace AlvaVia.Functions
 		{
 			try
 			{
-				
+				// An empty login or password would bind with the process's own credentials.
+				if (string.IsNullOrEmpty(login) || string.IsNullOrEmpty(password))
+					return (false);
 				DirectoryEntry adsObj=null;
 				if (login.Contains("@"))
 				{

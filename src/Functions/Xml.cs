@@ -99,7 +99,7 @@ namespace AlvaVia.Functions
             try
 			{
 				// Fixed format, for example "20240131 14:05:00"; anything else yields the default.
-				return DateTime.ParseExact(elData.GetAttribute(AttributeName),"yyyyMMdd HH:mm:ss",CultureInfo.CurrentCulture);
+				return DateTime.ParseExact(elData.GetAttribute(AttributeName),"yyyyMMdd HH:mm:ss",CultureInfo.InvariantCulture);
 			} 
 			catch 
 			{

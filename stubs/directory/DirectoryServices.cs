@@ -73,7 +73,7 @@ namespace System.DirectoryServices
 
 		/// <summary>
 		/// The element the path names, bound with the credentials when there are any. A failed
-		/// bind throws, as on Windows.
+		/// bind throws, and an empty user name binds as the running process, as on Windows.
 		/// </summary>
 		internal XmlElement Element
 		{
@@ -82,7 +82,7 @@ namespace System.DirectoryServices
 				if (m_Element != null)
 					return m_Element;
 				XmlElement root = Root;
-				if (m_Username != null && FindUser(root, m_Username, m_Password) == null)
+				if (!string.IsNullOrEmpty(m_Username) && FindUser(root, m_Username, m_Password) == null)
 					throw new COMException("The user name or password is incorrect.");
 				Match guid = Regex.Match(m_Path, @"^LDAP://<GUID=\{?([0-9a-fA-F]+)\}?>$");
 				if (!guid.Success)
