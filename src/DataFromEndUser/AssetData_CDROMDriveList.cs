@@ -77,10 +77,9 @@ namespace AlvaVia.DataFromEndUser
 		public XmlElement GetXmlData(XmlDocument xmlDoc)
 		{
 			XmlElement elNew = xmlDoc.CreateElement(ElementName);
-			// The loop variable is named printer but holds optical drive entries.
-			foreach(AssetData_CDROMDrive printer in List)
+			foreach(AssetData_CDROMDrive drive in List)
 			{
-				elNew.AppendChild(printer.GetXmlData(xmlDoc));
+				elNew.AppendChild(drive.GetXmlData(xmlDoc));
 			}
 			return elNew;
 		}

@@ -49,8 +49,8 @@ namespace AlvaVia.DataFromEndUser {
 		/// </summary>
 		public void LoadData() {
 			Fire_OnScanStepStart("Win32_PhysicalMedia");
-			System.Management.ManagementObjectCollection wmiColDiskDrive = AlvaVia.Functions.WMI.GetWMICollection(@"SELECT * FROM Win32_PhysicalMedia");
-			System.Management.ManagementObjectCollection.ManagementObjectEnumerator oPhysMediaEnum = wmiColDiskDrive.GetEnumerator();
+			System.Management.ManagementObjectCollection wmiColPhysicalMedia = AlvaVia.Functions.WMI.GetWMICollection(@"SELECT * FROM Win32_PhysicalMedia");
+			System.Management.ManagementObjectCollection.ManagementObjectEnumerator oPhysMediaEnum = wmiColPhysicalMedia.GetEnumerator();
 
 			bool bMoveNext = oPhysMediaEnum.MoveNext();
 			foreach (System.Management.ManagementObject oDiskDrive in AlvaVia.Functions.WMI.GetWMICollection(@"SELECT * FROM Win32_DiskDrive")) {
@@ -99,9 +99,9 @@ namespace AlvaVia.DataFromEndUser {
 		/// </summary>
 		public void LoadFromDatabase(System.Data.SqlClient.SqlDataReader rdrLoad) {
 			while(rdrLoad.Read()) {
-				AssetData_DiskDrive success = new AssetData_DiskDrive();
-				success.LoadFromDatabase(rdrLoad);
-				Add(success);
+				AssetData_DiskDrive disk = new AssetData_DiskDrive();
+				disk.LoadFromDatabase(rdrLoad);
+				Add(disk);
 			}
 		}
 

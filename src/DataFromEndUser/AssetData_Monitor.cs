@@ -124,10 +124,10 @@ namespace AlvaVia.DataFromEndUser
 			m_Manufacturer = elData.GetAttribute(Attribute_Manufacturer);
 			m_Model = elData.GetAttribute(Attribute_Model);
 			m_SerialNumber = elData.GetAttribute(Attribute_SerialNumber);
-			int length = 0;
-			// The decoded length is not used. m_EDID takes whatever array HexEncoding returns for
-			// the attribute, including when the attribute is absent.
-			m_EDID = HexEncoding.GetBytes(elData.GetAttribute(Attribute_EDID), out length);
+			int discarded = 0;
+			// The count of discarded characters is not used. m_EDID takes whatever array
+			// HexEncoding returns for the attribute, including when the attribute is absent.
+			m_EDID = HexEncoding.GetBytes(elData.GetAttribute(Attribute_EDID), out discarded);
 			// When the attribute is absent or unreadable, the current value is passed as the
 			// fallback, so a monitor with no IsSelected attribute stays selected.
 			m_IsSelected = Xml.GetAttributeBool(elData, Attribute_IsSelected, m_IsSelected);

@@ -96,7 +96,7 @@ namespace AlvaVia.DataFromEndUser
 		/// Monitor and which has both a Control key and Device Parameters. The Control key is there
 		/// only for a monitor that is currently attached.
 		/// </summary>
-		public void LoadData(int ChassesType)
+		public void LoadData(int ChassisType)
 		{
 			Fire_OnScanStepStart("SystemRegistry");
 				
@@ -131,7 +131,7 @@ namespace AlvaVia.DataFromEndUser
 							string s_Model = "";
 							string s_SerialNumber = "";
 
-							string s_Dummy = "";
+							string s_Description = "";
 
 							RegistryKey rkParams = rkMonitor.OpenSubKey(@"Device Parameters");
 							if (rkParams != null)
@@ -142,7 +142,7 @@ namespace AlvaVia.DataFromEndUser
 								bFound = true;
 
 								byte[] aEDIDData = (byte[])rkParams.GetValue(@"EDID");
-								PNP.ParseEDID(aEDIDData, ref s_Manufacturer, ref s_Model, ref s_SerialNumber, ref s_Dummy);
+								PNP.ParseEDID(aEDIDData, ref s_Manufacturer, ref s_Model, ref s_SerialNumber, ref s_Description);
 
 								// Monitors whose EDID yields no serial number are never added.
 								if (s_SerialNumber != String.Empty)

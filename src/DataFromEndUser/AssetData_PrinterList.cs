@@ -118,9 +118,9 @@ namespace AlvaVia.DataFromEndUser {
 		/// </summary>
 		public void LoadFromDatabase(System.Data.SqlClient.SqlDataReader rdrLoad) {
 			while(rdrLoad.Read()) {
-				AssetData_Printer success = new AssetData_Printer();
-				success.LoadFromDatabase(rdrLoad);
-				Add(success);
+				AssetData_Printer printer = new AssetData_Printer();
+				printer.LoadFromDatabase(rdrLoad);
+				Add(printer);
 			}
 		}
 

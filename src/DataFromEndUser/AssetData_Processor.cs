@@ -154,14 +154,14 @@ namespace AlvaVia.DataFromEndUser
 		#region Function ConvertToWebServiceData
 		public AlvaVia.WebServiceForEndUser.AssetData_Processor ConvertToWebServiceData()
 		{
-			AlvaVia.WebServiceForEndUser.AssetData_Processor uiObj=new AlvaVia.WebServiceForEndUser.AssetData_Processor();
-			uiObj.Manufacturer=Manufacturer;
-			uiObj.Model=Model;
-			uiObj.Speed=Speed;
-			uiObj.L2CacheSize=L2CacheSize;
-			uiObj.ExtClock=ExtClock;
-			uiObj.DeviceID=DeviceID;
-			return (uiObj);
+			AlvaVia.WebServiceForEndUser.AssetData_Processor obj=new AlvaVia.WebServiceForEndUser.AssetData_Processor();
+			obj.Manufacturer=Manufacturer;
+			obj.Model=Model;
+			obj.Speed=Speed;
+			obj.L2CacheSize=L2CacheSize;
+			obj.ExtClock=ExtClock;
+			obj.DeviceID=DeviceID;
+			return (obj);
 		}
 		#endregion
 

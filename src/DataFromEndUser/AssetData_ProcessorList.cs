@@ -156,9 +156,9 @@ namespace AlvaVia.DataFromEndUser
 		public AlvaVia.WebServiceForEndUser.AssetData_Processor[] ConvertToWebServiceData()
 		{
 			ArrayList ar=new ArrayList();
-			foreach (AssetData_Processor obj1 in List)
+			foreach (AssetData_Processor processor in List)
 			{
-				ar.Add(obj1.ConvertToWebServiceData());
+				ar.Add(processor.ConvertToWebServiceData());
 			}
 			return ((AlvaVia.WebServiceForEndUser.AssetData_Processor[])ar.ToArray(typeof(AlvaVia.WebServiceForEndUser.AssetData_Processor)));
 		}

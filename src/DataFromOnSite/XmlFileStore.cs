@@ -24,8 +24,8 @@ namespace AlvaVia.DataFromOnSite {
                 }
 
                 m_xmlDoc = new XmlDocument();
-                XmlElement AliceArchive = m_xmlDoc.CreateElement(RootElementName);
-                m_xmlDoc.AppendChild(AliceArchive);
+                XmlElement elRoot = m_xmlDoc.CreateElement(RootElementName);
+                m_xmlDoc.AppendChild(elRoot);
             } else {
                 m_xmlDoc = new XmlDocument();
                 // With no resolver, loading does not fetch external entities or DTDs that the file

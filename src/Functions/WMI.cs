@@ -111,12 +111,10 @@ namespace AlvaVia.Functions
 
 		public static System.Management.ManagementObjectCollection GetWMICollection(string WMIquery)
 		{
-			System.Management.SelectQuery driveDetailQuery=null;
-			System.Management.ManagementObjectSearcher driveDetail=null;
-			driveDetailQuery = new System.Management.SelectQuery(WMIquery);
-			driveDetail = new System.Management.ManagementObjectSearcher(driveDetailQuery);
+			System.Management.SelectQuery query = new System.Management.SelectQuery(WMIquery);
+			System.Management.ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher(query);
 
-			return driveDetail.Get();
+			return searcher.Get();
 		}
 
 		#endregion

@@ -60,9 +60,9 @@ namespace AlvaVia.Functions
 				if (entry.Contains("@"))
 				{
 					//search against the email address
-					DirectorySearcher searcher3=new DirectorySearcher();
-					searcher3.Filter = "(mail="+EscapeLdapFilterValue(entry)+")";
-					sresult=searcher3.FindOne();
+					DirectorySearcher searcher=new DirectorySearcher();
+					searcher.Filter = "(mail="+EscapeLdapFilterValue(entry)+")";
+					sresult=searcher.FindOne();
 				}
 				else
 				{

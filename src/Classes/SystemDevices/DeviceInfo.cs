@@ -86,11 +86,11 @@ namespace AlvaVia.Classes.SystemDevices
                 while (SerialNumber == String.Empty)
                 {
                     uint NextDevInstParent = 0;
-                    string Dimp = GetParentDeviceInstanceId(DevInstParent, out NextDevInstParent);
-                    if (Dimp == String.Empty)
+                    string ParentInstanceId = GetParentDeviceInstanceId(DevInstParent, out NextDevInstParent);
+                    if (ParentInstanceId == String.Empty)
                         break;
 
-                    DeviceInstanceId did2 = new DeviceInstanceId(Dimp);
+                    DeviceInstanceId did2 = new DeviceInstanceId(ParentInstanceId);
                     if (did2.VendorId.ToUpper() != did.VendorId.ToUpper() || did2.ProductId.ToUpper() != did.ProductId.ToUpper())
                         break;
 
