@@ -8,15 +8,15 @@ namespace AlvaVia.DataFromOnSite {
         string m_FilePath = "";
 
         /// <summary>
-        /// 지정한 경로로 데이터베이스 파일이 없으면 생성한다.
+        /// Opens the store file at the given path, or starts a new store when there is none.
         /// </summary>
-        /// <param name="FilePath">데이터베이스 파일 지정 경로</param>
+        /// <param name="FilePath">Path of the store file.</param>
         public XmlFileStore(string FilePath) {
             m_FilePath = FilePath;
 
-            //데이터베이스 파일이 없으면 생성한다.
+            // A missing file is created at the first Save.
             if (File.Exists(m_FilePath) == false) {
-                //데니이터 파일이 생성될 폴더를 먼저 생성한다.
+                // The folder that will hold the file is created first.
                 // A bare file name lies in the current folder.
                 string strDirPath = Path.GetDirectoryName(Path.GetFullPath(m_FilePath));
                 if (Directory.Exists(strDirPath) == false) {
