@@ -247,103 +247,103 @@ namespace AlvaVia.DataFromEndUser
 
 		public string CurrentUser
 		{
-			get { return (string)m_CurrentUser; }
+			get { return m_CurrentUser; }
 			set { m_CurrentUser = value; }
 		}
 
 		public string CurrentUserEmail
 		{
-			get { return (string)m_CurrentUserEmail; }
+			get { return m_CurrentUserEmail; }
 			set { m_CurrentUserEmail = value; }
 		}
 
 		public string CurrentComputer
 		{
-			get { return (string)m_CurrentComputer; }
+			get { return m_CurrentComputer; }
 			set { m_CurrentComputer = value; }
 		}
 
 		public string CurrentIPAddress
 		{
-			get { return (string)m_CurrentIPAddress; }
+			get { return m_CurrentIPAddress; }
 			set { m_CurrentIPAddress = value; }
 		}
 
 		public string AdditionalData_TicketingTool
 		{
-			get { return (string)m_AdditionalData_TicketingTool; }
+			get { return m_AdditionalData_TicketingTool; }
 			set { m_AdditionalData_TicketingTool = value; }
 		}
 
 		public string AdditionalData_ActionType
 		{
-			get { return (string)m_AdditionalData_ActionType; }
+			get { return m_AdditionalData_ActionType; }
 			set { m_AdditionalData_ActionType = value; }
 		}
 
 		public string AdditionalData_ReferenceNumber
 		{
-			get { return (string)m_AdditionalData_ReferenceNumber; }
+			get { return m_AdditionalData_ReferenceNumber; }
 			set { m_AdditionalData_ReferenceNumber = value; }
 		}
 
 		public string AdditionalData_FirstName
 		{
-			get { return (string)m_AdditionalData_FirstName; }
+			get { return m_AdditionalData_FirstName; }
 			set { m_AdditionalData_FirstName = value; }
 		}
 
 		public string AdditionalData_LastName
 		{
-			get { return (string)m_AdditionalData_LastName; }
+			get { return m_AdditionalData_LastName; }
 			set { m_AdditionalData_LastName = value; }
 		}
 
 		public string AdditionalData_BusinessUnitName
 		{
-			get { return (string)m_AdditionalData_BusinessUnitName; }
+			get { return m_AdditionalData_BusinessUnitName; }
 			set { m_AdditionalData_BusinessUnitName = value; }
 		}
 
 		public string AdditionalData_BusinessUnitCode
 		{
-			get { return (string)m_AdditionalData_BusinessUnitCode; }
+			get { return m_AdditionalData_BusinessUnitCode; }
 			set { m_AdditionalData_BusinessUnitCode = value; }
 		}
 
 		public string AdditionalData_CountryName
 		{
-			get { return (string)m_AdditionalData_CountryName; }
+			get { return m_AdditionalData_CountryName; }
 			set { m_AdditionalData_CountryName = value; }
 		}
 
 		public string AdditionalData_CountryCode
 		{
-			get { return (string)m_AdditionalData_CountryCode; }
+			get { return m_AdditionalData_CountryCode; }
 			set { m_AdditionalData_CountryCode = value; }
 		}
 
 		public string AdditionalData_City
 		{
-			get { return (string)m_AdditionalData_City; }
+			get { return m_AdditionalData_City; }
 			set { m_AdditionalData_City = value; }
 		}
 
 		public string AdditionalData_SiteName
 		{
-			get { return (string)m_AdditionalData_SiteName; }
+			get { return m_AdditionalData_SiteName; }
 			set { m_AdditionalData_SiteName = value; }
 		}
 
 		public string AdditionalData_SiteCode
 		{
-			get { return (string)m_AdditionalData_SiteCode; }
+			get { return m_AdditionalData_SiteCode; }
 			set { m_AdditionalData_SiteCode = value; }
 		}
 
 		public string AdditionalData_SiteAlias
 		{
-			get { return (string)m_AdditionalData_SiteAlias; }
+			get { return m_AdditionalData_SiteAlias; }
 			set { m_AdditionalData_SiteAlias = value; }
 		}
 
@@ -373,7 +373,7 @@ namespace AlvaVia.DataFromEndUser
 
 		public string ExternalReference
 		{
-			get { return (string)m_ExternalReference; }
+			get { return m_ExternalReference; }
 			set { m_ExternalReference = value; }
 		}
 
@@ -469,8 +469,8 @@ namespace AlvaVia.DataFromEndUser
 			WebString ec1 = ClickOnce.GetQueryParameter("ec1");
 			// The "ec1" parameter only overrides the default when it is present and non-empty. In
 			// that case exactly "1" means true and any other value means false.
-			if ((string)ec1 != "")
-				m_ExtraCheckBox1	= ClickOnce.GetQueryParameter("ec1") == "1" ? true : false;
+			if (ec1 != "")
+				m_ExtraCheckBox1	= ClickOnce.GetQueryParameter("ec1") == "1";
 		}
 
 		/// <summary>
@@ -561,31 +561,31 @@ namespace AlvaVia.DataFromEndUser
 			// CurrentUTCOffset.
 			elData.SetAttribute(Attribute_CurrentDate, m_CurrentDate.ToString("yyyyMMdd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 			elData.SetAttribute(Attribute_CurrentUTCOffset, m_CurrentUTCOffset.ToString());
-			elData.SetAttribute(Attribute_CurrentUser, (string)m_CurrentUser);
-			elData.SetAttribute(Attribute_CurrentUserEmail, (string)m_CurrentUserEmail);
-			elData.SetAttribute(Attribute_CurrentComputer, (string)m_CurrentComputer);
-			elData.SetAttribute(Attribute_CurrentIPAddress, (string)m_CurrentIPAddress);
+			elData.SetAttribute(Attribute_CurrentUser, m_CurrentUser);
+			elData.SetAttribute(Attribute_CurrentUserEmail, m_CurrentUserEmail);
+			elData.SetAttribute(Attribute_CurrentComputer, m_CurrentComputer);
+			elData.SetAttribute(Attribute_CurrentIPAddress, m_CurrentIPAddress);
 			// Written as the enum name, which is the form EnumTransactionType_FromString reads
 			// back.
 			elData.SetAttribute(Attribute_TransactionType, m_TransactionType.ToString());
 
-			elData.SetAttribute(Attribute_AdditionalData_FirstName, (string)m_AdditionalData_FirstName);
-			elData.SetAttribute(Attribute_AdditionalData_LastName, (string)m_AdditionalData_LastName);
-			elData.SetAttribute(Attribute_AdditionalData_BusinessUnitName, (string)m_AdditionalData_BusinessUnitName);
-			elData.SetAttribute(Attribute_AdditionalData_BusinessUnitCode, (string)m_AdditionalData_BusinessUnitCode);
-			elData.SetAttribute(Attribute_AdditionalData_CountryName, (string)m_AdditionalData_CountryName);
-			elData.SetAttribute(Attribute_AdditionalData_CountryCode, (string)m_AdditionalData_CountryCode);
-			elData.SetAttribute(Attribute_AdditionalData_City, (string)m_AdditionalData_City);
-			elData.SetAttribute(Attribute_AdditionalData_SiteName, (string)m_AdditionalData_SiteName);
-			elData.SetAttribute(Attribute_AdditionalData_SiteCode, (string)m_AdditionalData_SiteCode);
-			elData.SetAttribute(Attribute_AdditionalData_SiteAlias, (string)m_AdditionalData_SiteAlias);
-			elData.SetAttribute(Attribute_AdditionalData_ReferenceNumber, (string)m_AdditionalData_ReferenceNumber);
-			elData.SetAttribute(Attribute_AdditionalData_TicketingTool, (string)m_AdditionalData_TicketingTool);
-			elData.SetAttribute(Attribute_AdditionalData_ActionType, (string)m_AdditionalData_ActionType);
+			elData.SetAttribute(Attribute_AdditionalData_FirstName, m_AdditionalData_FirstName);
+			elData.SetAttribute(Attribute_AdditionalData_LastName, m_AdditionalData_LastName);
+			elData.SetAttribute(Attribute_AdditionalData_BusinessUnitName, m_AdditionalData_BusinessUnitName);
+			elData.SetAttribute(Attribute_AdditionalData_BusinessUnitCode, m_AdditionalData_BusinessUnitCode);
+			elData.SetAttribute(Attribute_AdditionalData_CountryName, m_AdditionalData_CountryName);
+			elData.SetAttribute(Attribute_AdditionalData_CountryCode, m_AdditionalData_CountryCode);
+			elData.SetAttribute(Attribute_AdditionalData_City, m_AdditionalData_City);
+			elData.SetAttribute(Attribute_AdditionalData_SiteName, m_AdditionalData_SiteName);
+			elData.SetAttribute(Attribute_AdditionalData_SiteCode, m_AdditionalData_SiteCode);
+			elData.SetAttribute(Attribute_AdditionalData_SiteAlias, m_AdditionalData_SiteAlias);
+			elData.SetAttribute(Attribute_AdditionalData_ReferenceNumber, m_AdditionalData_ReferenceNumber);
+			elData.SetAttribute(Attribute_AdditionalData_TicketingTool, m_AdditionalData_TicketingTool);
+			elData.SetAttribute(Attribute_AdditionalData_ActionType, m_AdditionalData_ActionType);
 			elData.SetAttribute(Attribute_IsShared, m_IsShared ? "1" : "0");
 			elData.SetAttribute(Attribute_HasDockingStation, m_HasDockingStation ? "1" : "0");
 			elData.SetAttribute(Attribute_IsWebAcceptance, m_IsWebAcceptance ? "1" : "0");
-			elData.SetAttribute(Attribute_ExternalReference, (string)m_ExternalReference);
+			elData.SetAttribute(Attribute_ExternalReference, m_ExternalReference);
 			elData.SetAttribute(Attribute_ExtraCheckBox1, m_ExtraCheckBox1 ? "1" : "0");
 
 			// Each section is created by the same document, so it can be appended here. Child
@@ -636,11 +636,11 @@ namespace AlvaVia.DataFromEndUser
 			m_AdditionalData_TicketingTool = elData.GetAttribute(Attribute_AdditionalData_TicketingTool);
 			m_AdditionalData_ActionType = elData.GetAttribute(Attribute_AdditionalData_ActionType);
 			// Only the exact text "1" means true. A missing attribute means false.
-			m_IsShared = elData.GetAttribute(Attribute_IsShared) == "1" ? true : false;
-			m_HasDockingStation = elData.GetAttribute(Attribute_HasDockingStation) == "1" ? true : false;
-			m_IsWebAcceptance = elData.GetAttribute(Attribute_IsWebAcceptance) == "1" ? true : false;
+			m_IsShared = elData.GetAttribute(Attribute_IsShared) == "1";
+			m_HasDockingStation = elData.GetAttribute(Attribute_HasDockingStation) == "1";
+			m_IsWebAcceptance = elData.GetAttribute(Attribute_IsWebAcceptance) == "1";
 			m_ExternalReference = elData.GetAttribute(Attribute_ExternalReference);
-			m_ExtraCheckBox1 = elData.GetAttribute(Attribute_ExtraCheckBox1) == "1" ? true : false;
+			m_ExtraCheckBox1 = elData.GetAttribute(Attribute_ExtraCheckBox1) == "1";
 
 			// Text, whitespace and comment nodes are skipped. An element with any unexpected name
 			// stops the load with an exception, leaving the fields read so far already changed.
@@ -743,7 +743,7 @@ namespace AlvaVia.DataFromEndUser
 		}
 
 		/// <summary>
-		/// Copies every field and section into the web service type. The header strings are cast to
+		/// Copies every field and section into the web service type. The header strings go over as
 		/// plain strings, and each section converts itself.
 		/// </summary>
 		public	WebServiceForEndUser.AssetData	ConvertToWebServiceData()
@@ -753,31 +753,31 @@ namespace AlvaVia.DataFromEndUser
 			asset.UniqueValue = m_UniqueValue;
 			asset.CurrentDate = m_CurrentDate;
 			asset.CurrentUTCOffset = m_CurrentUTCOffset;
-			asset.CurrentUser = (string)m_CurrentUser;
-			asset.CurrentUserEmail = (string)m_CurrentUserEmail;
-			asset.CurrentComputer = (string)m_CurrentComputer;
-			asset.CurrentIPAddress = (string)m_CurrentIPAddress;
+			asset.CurrentUser = m_CurrentUser;
+			asset.CurrentUserEmail = m_CurrentUserEmail;
+			asset.CurrentComputer = m_CurrentComputer;
+			asset.CurrentIPAddress = m_CurrentIPAddress;
 			// A numeric cast, so it relies on both enums declaring their members in the same
 			// order.
 			asset.TransactionType = (WebServiceForEndUser.EnumTransactionType)m_TransactionType;
 
-			asset.AdditionalData_FirstName = (string)m_AdditionalData_FirstName;
-			asset.AdditionalData_LastName = (string)m_AdditionalData_LastName;
-			asset.AdditionalData_BusinessUnitName = (string)m_AdditionalData_BusinessUnitName;
-			asset.AdditionalData_BusinessUnitCode = (string)m_AdditionalData_BusinessUnitCode;
-			asset.AdditionalData_CountryName = (string)m_AdditionalData_CountryName;
-			asset.AdditionalData_CountryCode = (string)m_AdditionalData_CountryCode;
-			asset.AdditionalData_City = (string)m_AdditionalData_City;
-			asset.AdditionalData_SiteName = (string)m_AdditionalData_SiteName;
-			asset.AdditionalData_SiteCode = (string)m_AdditionalData_SiteCode;
-			asset.AdditionalData_SiteAlias = (string)m_AdditionalData_SiteAlias;
-			asset.AdditionalData_ReferenceNumber = (string)m_AdditionalData_ReferenceNumber;
-			asset.AdditionalData_TicketingTool = (string)m_AdditionalData_TicketingTool;
-			asset.AdditionalData_ActionType = (string)m_AdditionalData_ActionType;
+			asset.AdditionalData_FirstName = m_AdditionalData_FirstName;
+			asset.AdditionalData_LastName = m_AdditionalData_LastName;
+			asset.AdditionalData_BusinessUnitName = m_AdditionalData_BusinessUnitName;
+			asset.AdditionalData_BusinessUnitCode = m_AdditionalData_BusinessUnitCode;
+			asset.AdditionalData_CountryName = m_AdditionalData_CountryName;
+			asset.AdditionalData_CountryCode = m_AdditionalData_CountryCode;
+			asset.AdditionalData_City = m_AdditionalData_City;
+			asset.AdditionalData_SiteName = m_AdditionalData_SiteName;
+			asset.AdditionalData_SiteCode = m_AdditionalData_SiteCode;
+			asset.AdditionalData_SiteAlias = m_AdditionalData_SiteAlias;
+			asset.AdditionalData_ReferenceNumber = m_AdditionalData_ReferenceNumber;
+			asset.AdditionalData_TicketingTool = m_AdditionalData_TicketingTool;
+			asset.AdditionalData_ActionType = m_AdditionalData_ActionType;
 			asset.IsShared = m_IsShared;
 			asset.HasDockingStation = m_HasDockingStation;
 			asset.IsWebAcceptance = m_IsWebAcceptance;
-			asset.ExternalReference = (string)m_ExternalReference;
+			asset.ExternalReference = m_ExternalReference;
 			asset.ExtraCheckBox1 = m_ExtraCheckBox1;
 
 			asset.AssetData_CDROMDriveList = AssetData_CDROMDriveList.ConvertToWebServiceData();

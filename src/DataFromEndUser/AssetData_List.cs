@@ -145,9 +145,9 @@ namespace AlvaVia.DataFromEndUser
 
 				// A flag is set when the computer is selected or at least one monitor or printer
 				// is selected. Unselected devices do not count.
-				row["has_computer"] = (asset.AssetData_Computer.IsSelected)? true: false;
-				row["has_monitor"] = (asset.AssetData_MonitorList.CountSelected > 0)? true: false;
-				row["has_printer"] = (asset.AssetData_PrinterList.CountSelected > 0)? true: false;
+				row["has_computer"] = asset.AssetData_Computer.IsSelected;
+				row["has_monitor"] = asset.AssetData_MonitorList.CountSelected > 0;
+				row["has_printer"] = asset.AssetData_PrinterList.CountSelected > 0;
 
 				row["is_shared"] = asset.IsShared;
 				row["has_docking_station"] = asset.HasDockingStation;

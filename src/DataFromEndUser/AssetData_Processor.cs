@@ -20,10 +20,10 @@ namespace AlvaVia.DataFromEndUser
 
 		#region Variables
 		private int m_id;
-		private WebString m_DeviceID=(WebString)"";
+		private WebString m_DeviceID="";
 
-		private WebString m_Model=(WebString)"";
-		private WebString m_Manufacturer=(WebString)"";
+		private WebString m_Model="";
+		private WebString m_Manufacturer="";
 		private int m_Speed=-1;
 		private int m_L2CacheSize=-1;
 		private int m_ExtClock=-1;
@@ -35,9 +35,9 @@ namespace AlvaVia.DataFromEndUser
 
 		public AssetData_Processor(System.Management.ManagementObject WMIObjectProcessor)
 		{
-			m_DeviceID=(WebString)WMI.GetItemPropertyString(WMIObjectProcessor,AssetData_Processor.Attribute_DeviceID);
-			m_Model=(WebString)WMI.GetItemPropertyString(WMIObjectProcessor,"Name");
-			m_Manufacturer=(WebString)WMI.GetItemPropertyString(WMIObjectProcessor,AssetData_Processor.Attribute_Manufacturer);
+			m_DeviceID=WMI.GetItemPropertyString(WMIObjectProcessor,AssetData_Processor.Attribute_DeviceID);
+			m_Model=WMI.GetItemPropertyString(WMIObjectProcessor,"Name");
+			m_Manufacturer=WMI.GetItemPropertyString(WMIObjectProcessor,AssetData_Processor.Attribute_Manufacturer);
 			m_Speed=WMI.GetItemPropertyUInt(WMIObjectProcessor,"MaxClockSpeed");
 			m_L2CacheSize=WMI.GetItemPropertyUInt(WMIObjectProcessor,AssetData_Processor.Attribute_L2CacheSize);
 			m_ExtClock=WMI.GetItemPropertyUInt(WMIObjectProcessor,AssetData_Processor.Attribute_ExtClock);
@@ -59,8 +59,8 @@ namespace AlvaVia.DataFromEndUser
 		/// </summary>
 		public string DeviceID
 		{
-			get {return ((string)m_DeviceID);}
-			set {m_DeviceID=(WebString)value;}
+			get {return (m_DeviceID);}
+			set {m_DeviceID=value;}
 		}
 
 		/// <summary>
@@ -68,8 +68,8 @@ namespace AlvaVia.DataFromEndUser
 		/// </summary>
 		public string Model
 		{
-			get {return ((string)m_Model);}
-			set {m_Model=(WebString)value;}
+			get {return (m_Model);}
+			set {m_Model=value;}
 		}
 
 		/// <summary>
@@ -77,8 +77,8 @@ namespace AlvaVia.DataFromEndUser
 		/// </summary>
 		public string Manufacturer
 		{
-			get {return ((string)m_Manufacturer);}
-			set {m_Manufacturer=(WebString)value;}
+			get {return (m_Manufacturer);}
+			set {m_Manufacturer=value;}
 		}
 
 		/// <summary>
@@ -113,12 +113,12 @@ namespace AlvaVia.DataFromEndUser
 		public XmlElement GetXmlData(XmlDocument xmlDoc)
 		{
 			XmlElement el=xmlDoc.CreateElement(AssetData_Processor.ElementName);
-			el.SetAttribute(AssetData_Processor.Attribute_Manufacturer,(string)m_Manufacturer);
-			el.SetAttribute(AssetData_Processor.Attribute_Model,(string)m_Model);
+			el.SetAttribute(AssetData_Processor.Attribute_Manufacturer,m_Manufacturer);
+			el.SetAttribute(AssetData_Processor.Attribute_Model,m_Model);
 			el.SetAttribute(AssetData_Processor.Attribute_Speed,m_Speed.ToString());
 			el.SetAttribute(AssetData_Processor.Attribute_L2CacheSize,m_L2CacheSize.ToString());
 			el.SetAttribute(AssetData_Processor.Attribute_ExtClock,m_ExtClock.ToString());
-			el.SetAttribute(AssetData_Processor.Attribute_DeviceID,(string)m_DeviceID);
+			el.SetAttribute(AssetData_Processor.Attribute_DeviceID,m_DeviceID);
 			return (el);
 		}
 
@@ -128,12 +128,12 @@ namespace AlvaVia.DataFromEndUser
 
 		public void LoadFromXml(XmlElement elData)
 		{
-			m_Manufacturer=(WebString)elData.GetAttribute(AssetData_Processor.Attribute_Manufacturer);
-			m_Model=(WebString)elData.GetAttribute(AssetData_Processor.Attribute_Model);
+			m_Manufacturer=elData.GetAttribute(AssetData_Processor.Attribute_Manufacturer);
+			m_Model=elData.GetAttribute(AssetData_Processor.Attribute_Model);
 			m_Speed=Xml.GetAttributeInt(elData,AssetData_Processor.Attribute_Speed,m_Speed);
 			m_L2CacheSize=Xml.GetAttributeInt(elData,AssetData_Processor.Attribute_L2CacheSize,m_L2CacheSize);
 			m_ExtClock=Xml.GetAttributeInt(elData,AssetData_Processor.Attribute_ExtClock,m_ExtClock);
-			m_DeviceID=(WebString)elData.GetAttribute(AssetData_Processor.Attribute_DeviceID);
+			m_DeviceID=elData.GetAttribute(AssetData_Processor.Attribute_DeviceID);
 		}
 
 		#endregion
@@ -142,12 +142,12 @@ namespace AlvaVia.DataFromEndUser
 		public void LoadFromDatabase(System.Data.SqlClient.SqlDataReader rdrLoad)
 		{
 			m_id=SqlSupport.DataReader.GetInt32(rdrLoad,0);
-			m_Manufacturer=(WebString)SqlSupport.DataReader.GetString(rdrLoad,1);
-			m_Model=(WebString)SqlSupport.DataReader.GetString(rdrLoad,2);
+			m_Manufacturer=SqlSupport.DataReader.GetString(rdrLoad,1);
+			m_Model=SqlSupport.DataReader.GetString(rdrLoad,2);
 			m_Speed=SqlSupport.DataReader.GetInt32(rdrLoad,3);
 			m_L2CacheSize=SqlSupport.DataReader.GetInt32(rdrLoad,4);
 			m_ExtClock=SqlSupport.DataReader.GetInt32(rdrLoad,5);
-			m_DeviceID=(WebString)SqlSupport.DataReader.GetString(rdrLoad,6);
+			m_DeviceID=SqlSupport.DataReader.GetString(rdrLoad,6);
 		}
 		#endregion
 

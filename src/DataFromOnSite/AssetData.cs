@@ -617,7 +617,7 @@ namespace AlvaVia.DataFromOnSite
 			// Conversion goes through the integer value, so the member order of this enum must
 			// match the web service enum exactly, or every transaction is sent as a different
 			// type.
-			wsData.TransactionType = (WebServiceForOnSite.EnumTransactionType)(int)m_TransactionType;
+			wsData.TransactionType = (WebServiceForOnSite.EnumTransactionType)m_TransactionType;
 			// Items are converted here as well, so the web service record carries the full item
 			// list.
 			wsData.AssetData_ItemList = m_AssetData_ItemList.ConvertToWebServiceData();

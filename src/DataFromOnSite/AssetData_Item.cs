@@ -194,7 +194,7 @@ namespace AlvaVia.DataFromOnSite
             m_ExtraField3 = elData.GetAttribute(Attribute_ExtraField3);
 
             // Only "1" counts as true; "true" or any other text reads as false.
-            m_ExtraCheckBox1 = elData.GetAttribute(Attribute_ExtraCheckBox1) == "1" ? true : false;
+            m_ExtraCheckBox1 = elData.GetAttribute(Attribute_ExtraCheckBox1) == "1";
         }
 
 
