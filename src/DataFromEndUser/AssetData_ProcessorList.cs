@@ -63,30 +63,15 @@ namespace AlvaVia.DataFromEndUser
 
 		#region Prepare for notification on steps
 
-		private Constants.delegateOnScanStepStart m_OnScanStepStart;
 		/// <summary>
 		/// Called, when the scan has changed to the next step in the inventory list
 		/// </summary>
-		public event Constants.delegateOnScanStepStart OnScanStepStart
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
-			                                            CompilerServices.MethodImplOptions.Synchronized
-			                                            )]
-			add {
-				m_OnScanStepStart += value;
-			}
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
-			                                            CompilerServices.MethodImplOptions.Synchronized
-			                                            )]
-			remove {
-				m_OnScanStepStart -= value;
-			}
-		}
+		public event Constants.delegateOnScanStepStart OnScanStepStart;
 
 		private void Fire_OnScanStepStart(string description)
 		{
-			if (m_OnScanStepStart != null)
-				m_OnScanStepStart(description);
+			if (OnScanStepStart != null)
+				OnScanStepStart(description);
 		}
 
 		#endregion
