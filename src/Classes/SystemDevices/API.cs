@@ -174,7 +174,7 @@ namespace AlvaVia.Classes.SystemDevices
             UInt32 ret, RequiredSize = 0;
             ret = CM_Enumerate_Classes(ClassIndex, ref ClassGuid, 0);
             // Stops before the name lookup, so ClassName is only written when a class was found.
-            if (ret != 0) return (Int32)ret;
+            if (ret != CR_SUCCESS) return (Int32)ret;
             // Since the GUID is returned we need to check if we did
             // a full cycle and already returned everything:
             SetupDiClassNameFromGuidA(ref ClassGuid, ClassName, RequiredSize, ref RequiredSize);

@@ -34,14 +34,14 @@ namespace AlvaVia.Classes.SystemDevices
             bool result = false;
             //Get the device name (friendly name will be suplyied if available)
             StringBuilder PropertyValue = new StringBuilder();
-            PropertyValue.Capacity = 1000;
+            PropertyValue.Capacity = API.MAX_SIZE_DEVICE_DESCRIPTION;
             // Tries the friendly name first and falls back to the device description. If neither
             // can be read, LoadInfo returns at once, so the manufacturer, serial number,
             // capabilities and type keep their defaults.
-            result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_FRIENDLYNAME, 0, PropertyValue, 1000, IntPtr.Zero);
+            result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_FRIENDLYNAME, 0, PropertyValue, API.MAX_SIZE_DEVICE_DESCRIPTION, IntPtr.Zero);
             if (!result)
             {
-                result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_DEVICEDESC, 0, PropertyValue, 1000, IntPtr.Zero);
+                result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_DEVICEDESC, 0, PropertyValue, API.MAX_SIZE_DEVICE_DESCRIPTION, IntPtr.Zero);
                 if (!result)
                 {
                     return;
@@ -50,10 +50,10 @@ namespace AlvaVia.Classes.SystemDevices
             DeviceName = PropertyValue.ToString();
             //Get the manufacturer
             StringBuilder PropertyValue2 = new StringBuilder();
-            PropertyValue2.Capacity = 1000;
+            PropertyValue2.Capacity = API.MAX_SIZE_DEVICE_DESCRIPTION;
             // The result is not checked here. If the call fails, Manufacturer becomes whatever the
             // builder holds, which is an empty string for this new builder.
-            result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_MFG, 0, PropertyValue2, 1000, IntPtr.Zero);
+            result = API.SetupDiGetDeviceRegistryPropertyA(Class.DeviceInfoSet, DeviceInfoData, API.SPDRP_MFG, 0, PropertyValue2, API.MAX_SIZE_DEVICE_DESCRIPTION, IntPtr.Zero);
             Manufacturer = PropertyValue2.ToString();
 
             StringBuilder PropertyValue3 = new StringBuilder();
@@ -125,17 +125,17 @@ namespace AlvaVia.Classes.SystemDevices
             DevInstParent = 0;
 
             result = API.CM_Get_Parent(ref DevInstParent, DevInst, 0);
-            if (result == 0)
+            if (result == API.CR_SUCCESS)
             {
                 buffLen = 0;
                 result = API.CM_Get_Device_ID_Size(ref buffLen, DevInstParent, 0);
-                if (result == 0)
+                if (result == API.CR_SUCCESS)
                 {
                     // One extra character is added because the size reported by
                     // CM_Get_Device_ID_Size excludes the terminating null.
                     StringBuilder PropertyValue = new StringBuilder(buffLen + 1);
                     result = API.CM_Get_Device_ID(DevInstParent, PropertyValue, PropertyValue.Capacity, 0);
-                    if (result == 0)
+                    if (result == API.CR_SUCCESS)
                     {
                         return PropertyValue.ToString();
                     }
