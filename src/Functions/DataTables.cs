@@ -38,10 +38,8 @@ namespace AlvaVia.Functions
 
 		public static void SetValueBool(DataRow row,string colName,bool value)
 		{
-			object nVal=null;
 			DataColumn col = row.Table.Columns[colName];
-			nVal=value;
-			row[col]=nVal;
+			row[col]=value;
 		}
 
 		public static void SetValueInt(DataRow row,string colName,int value,int nullValue)

@@ -30,7 +30,6 @@ namespace AlvaVia.Functions
 		{
 			SearchResult entry=null;
 
-			GetCurrentUserName();
 			try
 			{
 				DirectoryEntry searchRoot=new DirectoryEntry("LDAP://"+System.Windows.Forms.SystemInformation.UserDomainName);

@@ -44,10 +44,8 @@ namespace AlvaVia.Functions
 			byte alpha2 = 0x40;
 			byte alpha3 = 0x40;
 			
-			byte first = 0;
-			byte second= 0;
-			first = EDID[0];
-			second= EDID[1];
+			byte first = EDID[0];
+			byte second = EDID[1];
 			// The first letter takes bits 6 to 2 of the first byte. The second letter takes bits 1
 			// and 0 of the first byte plus bits 7 to 5 of the second. The third letter takes the
 			// low 5 bits of the second byte.

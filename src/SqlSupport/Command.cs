@@ -12,8 +12,7 @@ namespace AlvaVia.SqlSupport {
         #region Create Command
         /// <summary>Helper method to create a command on a connection</summary>
         public static SqlCommand CreateCommand(SqlConnection objCon) {
-            SqlCommand objCommand = objCon.CreateCommand();
-            return objCommand;
+            return objCon.CreateCommand();
         }
 
         /// <summary>Helper method to make stored procedure commands</summary>
