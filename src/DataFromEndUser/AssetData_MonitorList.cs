@@ -147,7 +147,7 @@ namespace AlvaVia.DataFromEndUser
 								// Monitors whose EDID yields no serial number are never added.
 								if (s_SerialNumber != String.Empty)
 								{
-									if (s_SerialNumber != "" && ContainsSerialNumber(s_SerialNumber))
+									if (ContainsSerialNumber(s_SerialNumber))
 										break;
 
 									AssetData_Monitor objMonitor = new AssetData_Monitor(s_Manufacturer, s_Model, s_SerialNumber, aEDIDData);

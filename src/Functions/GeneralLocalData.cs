@@ -10,7 +10,7 @@ namespace AlvaVia.Functions
 	/// </summary>
 	public class GeneralLocalData
 	{
-		#region Funcion GetCurrentUserName
+		#region Function GetCurrentUserName
         /// <summary>
         /// get the windows login full name, which is a concatenation of domain and username separated by char "\"
         /// </summary>
